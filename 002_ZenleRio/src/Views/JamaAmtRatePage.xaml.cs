@@ -1,0 +1,119 @@
+using ZenleRio.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using System.Net;
+using Newtonsoft.Json;
+using System.IO;
+
+namespace ZenleRio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class JamaAmtRatePage : ContentPage
+    {
+        JamaRakamViewModel viewModel;
+
+        public JamaAmtRatePage(long frcdxx = 0)
+        {
+            InitializeComponent();
+
+            App.Frcd02xx = frcdxx;
+
+            BindingContext = viewModel = new JamaRakamViewModel(frcdxx);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (viewModel.Jamas.Count == 0)
+                viewModel.LoadItemsCommand.Execute(null);
+        }
+
+
+        async void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
+        {
+            var item = args.SelectedItem as Jama;
+
+        }
+
+        private async void AmtSubmit(object sender, System.EventArgs e)
+        {
+            var submit = sender as Button;
+            var Pre = submit.CommandParameter as Jama;
+            try
+            {
+
+                string authHeader = "<auth-token>";
+
+                if (IsBusy)
+                    return;
+
+                IsBusy = true;
+
+                if (Pre.Rate != 0 && Pre.Amount != 0)
+                {
+                    await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("BothAR"), "Ok");
+                    IsBusy = false;
+                    return;
+                }
+
+                if (Pre.Rate > 100)
+                {
+                    await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("OverRate"), "Ok");
+                    Pre.Rate = 0;
+                    IsBusy = false;
+                    return;
+                }
+
+                var _webApiServiceCaller = WebRequest.Create(string.Format(@"http://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + Pre.Amount.ToString() + "&Ratexx=" + Pre.Rate.ToString(), authHeader));
+
+                _webApiServiceCaller.ContentType = "application /json";
+                _webApiServiceCaller.Method = "GET";
+
+                using (HttpWebResponse response = _webApiServiceCaller.GetResponse() as HttpWebResponse)
+                {
+                    if (response.StatusCode != HttpStatusCode.OK)
+                        System.Console.Out.WriteLine(
+                        "Error fetching data. Server returned status code: {0}", response.StatusDescription);
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                    {
+                        var content = reader.ReadToEnd();
+                        if (string.IsNullOrWhiteSpace(content))
+                        {
+                            System.Console.Out.WriteLine("Response contained empty body...");
+                            IsBusy = false;
+                            return;
+                        }
+                        else
+                        {
+                            var dataObjects = JsonConvert.DeserializeObject<string>(content);
+                            if (dataObjects == "Register Sucessfuly")
+                            {
+                                await DisplayAlert("Infromation!", dataObjects, "OK");
+                                return;
+                            }
+                            else if (dataObjects == "Server Not Connected")
+                            {
+                                await DisplayAlert("Information!", dataObjects, "OK");
+                                IsBusy = false;
+                            }
+                            else
+                            {
+                                await DisplayAlert("Information!", dataObjects, "OK");
+                                IsBusy = false;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (System.Exception ex)
+            {
+                await DisplayAlert("Information!", ex.ToString(), "OK");
+                System.Console.Out.WriteLine(
+                "Error fetching data. Server returned status code: {0}", ex);
+            }
+            IsBusy= false;   
+        }
+    }
+
+}
