@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenleRio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BlockWetPage : ContentPage
     {
         #region "Templates"

@@ -4,7 +4,6 @@ using ZenleRio.Models;
 
 namespace ZenleRio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BlockWetPage : ContentPage
     {
         private BlockWetPage BlockWeightPage;
@@ -14,7 +13,7 @@ namespace ZenleRio.Views
         public BlockWetPage()
         {
             InitializeComponent();
-            Title = TranslateExtension.Translate("BWWTital");
+            Title = Translate("BWWTital");
         }
 
         /// <summary>
@@ -24,7 +23,7 @@ namespace ZenleRio.Views
         private void InitializeComponent()
         {
             BlockWeightPage = this;
-            Title = TranslateExtension.Translate("BWWTital");
+            Title = Translate("BWWTital");
             Visual = VisualMarker.Material;
 
             RelativeLayout rootLayout = new RelativeLayout();
@@ -76,7 +75,7 @@ namespace ZenleRio.Views
             BlockWetView.SetBinding(ListView.RefreshCommandProperty, new Binding("LoadItemsCommand"));
             BlockWetView.SetBinding(ListView.IsRefreshingProperty, new Binding("IsBusy", BindingMode.OneWay));
             BlockWetView.ItemSelected += OnItemSelected;
-            BlockWetView.ItemTemplate = new DataTemplate(new v { root = this }.LoadDataTemplate);
+            BlockWetView.ItemTemplate = LoadDataTemplate();
 
             listContainer.Content = BlockWetView;
             listLayout.Children.Add(listContainer);
@@ -112,7 +111,7 @@ namespace ZenleRio.Views
             Label totalLabel = new Label
             {
                 Style = (Style)Application.Current.Resources["BHLabel"],
-                Text = TranslateExtension.Translate("TotalWeight"),
+                Text = Translate("TotalWeight"),
                 HorizontalTextAlignment = TextAlignment.End
             };
             Grid.SetRow(totalLabel, 0);
@@ -132,24 +131,8 @@ namespace ZenleRio.Views
             footerLayout.Children.Add(totalFrame);
             mainGrid.Children.Add(footerLayout);
 
-            rootLayout.Children.Add(mainGrid);
+            rootLayout.Children.Add(mainGrid, widthConstraint: Constraint.RelativeToParent(parent => parent.Width));
             Content = rootLayout;
-        }
-
-        /// <summary>
-        /// Also raised when the selection is cleared, which arrives here with a null SelectedItem.
-        /// </summary>
-        public void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
-        {
-
-            if (args.SelectedItem == null)
-            {
-                BlockWetView.TabIndex = 1;
-            }
-            else
-            {
-                BlockWetView.TabIndex = 0;
-            }
         }
     }
 }

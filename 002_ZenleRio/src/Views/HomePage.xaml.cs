@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using System.Net.Http;
 
 using ZenleRio.Models;
-using ZenleRio.Service;
+using ZenleRio.Services;
 
 
 namespace ZenleRio.Views
