@@ -267,7 +267,9 @@ namespace Xamarin.Forms.Platform.Android
 
         static T Find<T>(Element root, string name, bool required = true) where T : VisualElement
         {
-            var found = Elements(root).OfType<T>().FirstOrDefault(v => v.StyleId == name || (v is Button b && b.Text == name));
+            // A list built in code has no name: the screen calls it "list".
+            var found = Elements(root).OfType<T>().FirstOrDefault(v => v.StyleId == name || (v is Button b && b.Text == name)
+                || (v is ListView && string.IsNullOrEmpty(v.StyleId) && name == "list"));
             return found != null || !required ? found : throw new ScreenError("no " + typeof(T).Name + " named " + name);
         }
 
