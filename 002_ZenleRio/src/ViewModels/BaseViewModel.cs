@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
+using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 
 namespace ZenleRio.ViewModels
@@ -30,9 +31,29 @@ namespace ZenleRio.ViewModels
         }
 
         /// <summary>
-        /// A synchronous GET of the web API; the reply body, empty when the server sent none.
+        /// Runs a load as WeightListViewModel does: a reload that arrives while one runs is dropped, and an
+        /// error is only logged.
         /// </summary>
-        protected static string GetContent(string url)
+        protected void Load(Action load)
+        {
+            if (IsBusy)
+                return;
+            IsBusy = true;
+            try
+            {
+                load();
+            }
+            catch (Exception ex)
+            {
+                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
+            }
+            IsBusy = false;
+        }
+
+        /// <summary>
+        /// A synchronous GET of the web API, its JSON reply read as T; default when the body is empty.
+        /// </summary>
+        protected static T Get<T>(string url)
         {
             var request = WebRequest.Create(url);
             request.ContentType = "application/json";
@@ -46,7 +67,7 @@ namespace ZenleRio.ViewModels
                     var content = reader.ReadToEnd();
                     if (string.IsNullOrWhiteSpace(content))
                         Console.Out.WriteLine("Response contained empty body...");
-                    return content;
+                    return JsonConvert.DeserializeObject<T>(content);
                 }
             }
         }

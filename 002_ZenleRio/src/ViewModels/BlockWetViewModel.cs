@@ -1,7 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using ZenleRio.Models;
 
@@ -19,34 +17,17 @@ namespace ZenleRio.ViewModels
         public BlockWetViewModel(long Frcdxx)
         {
             RBItems = new ObservableCollection<RBItem>();
-            LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand(Frcdxx));
-        }
-
-        async Task ExecuteLoadItemsCommand(long Frcdxx)
-        {
-            if (IsBusy)
-                return;
-            IsBusy = true;
-            try
+            LoadItemsCommand = new Command(() => Load(() =>
             {
-                var content = GetContent(@"http://api.factory.example/api/Mem/GetBlockWeight?Frcdxx=" + Frcdxx);
-                if (!string.IsNullOrWhiteSpace(content))
+                var items = Get<RBlockWeight>(@"http://api.factory.example/api/Mem/GetBlockWeight?Frcdxx=" + Frcdxx);
+                RBItems.Clear();
+                BWeight01 = 0;
+                foreach (var item in items?.Table ?? new RBItem[0])
                 {
-                    var items = JsonConvert.DeserializeObject<RBlockWeight>(content);
-                    RBItems.Clear();
-                    BWeight01 = 0;
-                    foreach (var item in items.Table)
-                    {
-                        RBItems.Add(item);
-                        BWeight01 = Math.Round(BWeight01 + item.Weight, 3);
-                    }
+                    RBItems.Add(item);
+                    BWeight01 = Math.Round(BWeight01 + item.Weight, 3);
                 }
-            }
-            catch (Exception ex)
-            {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
-            }
-            IsBusy = false;
+            }));
         }
     }
 }

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using ZenleRio.Models;
 
@@ -16,42 +13,21 @@ namespace ZenleRio.ViewModels
         {
             Title = FunctionLib.Getfromresx("Welcome");
             MItems = new ObservableCollection<MItem>();
-            LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand());
-        }
-
-        async Task ExecuteLoadItemsCommand()
-        {
-            if (IsBusy)
-                return;
-            IsBusy = true;
-            try
+            LoadItemsCommand = new Command(() => Load(() =>
             {
-                var content = GetContent(@"http://api.factory.example/api/Mem/GetMember?Devicexx=" + App.DeviceID01);
-                if (!string.IsNullOrWhiteSpace(content))
+                var items = Get<MemberList>(@"http://api.factory.example/api/Mem/GetMember?Devicexx=" + App.DeviceID01);
+                MItems.Clear();
+                foreach (var item in items?.Table ?? new MItem[0])
+                    MItems.Add(item);
+                var report = Get<WeightReport>(@"http://api.factory.example/api/Mem/GetWeightReport?Devicexx=" + App.DeviceID01);
+                foreach (var row in report?.Table ?? new WReport[0])
                 {
-                    var items = JsonConvert.DeserializeObject<MemberList>(content);
-                    MItems.Clear();
-                    foreach (var item in items.Table)
-                        MItems.Add(item);
+                    App.Todayxx = row.Today;
+                    App.Yesterdayxx = row.Yesterday;
+                    App.Uptodatexx = row.Uptodate;
+                    App.Cropdayxx = row.CropDay;
                 }
-                content = GetContent(@"http://api.factory.example/api/Mem/GetWeightReport?Devicexx=" + App.DeviceID01);
-                if (!string.IsNullOrWhiteSpace(content))
-                {
-                    foreach (var report in JsonConvert.DeserializeObject<WeightReport>(content).Table)
-                    {
-                        App.Todayxx = report.Today;
-                        App.Yesterdayxx = report.Yesterday;
-                        App.Uptodatexx = report.Uptodate;
-                        App.Cropdayxx = report.CropDay;
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
-            }
-            IsBusy = false;
+            }));
         }
-
     }
 }

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using ZenleRio.Models;
 using ZenleRio.ViewModels;
@@ -17,30 +14,13 @@ namespace ZenleRio.Views
         {
             Title = FunctionLib.Getfromresx("Jama") + " " + Frcdxx;
             Jamas = new ObservableCollection<Jama>();
-            LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand(Frcdxx));
-        }
-
-        async Task ExecuteLoadItemsCommand(long Frcdxx)
-        {
-            if (IsBusy)
-                return;
-            IsBusy = true;
-            try
+            LoadItemsCommand = new Command(() => Load(() =>
             {
-                var content = GetContent(@"http://api.cooperative.example/api/DMem/GetAnamat?AFrcdxx=" + Frcdxx);
-                if (!string.IsNullOrWhiteSpace(content))
-                {
-                    var items = JsonConvert.DeserializeObject<JamaAmt>(content);
-                    Jamas.Clear();
-                    foreach (var item in items.Table)
-                        Jamas.Add(item);
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
-            }
-            IsBusy = false;
+                var items = Get<JamaAmt>(@"http://api.cooperative.example/api/DMem/GetAnamat?AFrcdxx=" + Frcdxx);
+                Jamas.Clear();
+                foreach (var item in items?.Table ?? new Jama[0])
+                    Jamas.Add(item);
+            }));
         }
     }
 }

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using ZenleRio.Models;
 using ZenleRio.ViewModels;
@@ -16,30 +13,13 @@ namespace ZenleRio.Views
         public NewRopanViewModel(long Frcdxx)
         {
             NRItems = new ObservableCollection<NewRopan>();
-            LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand(Frcdxx));
-        }
-
-        async Task ExecuteLoadItemsCommand(long Frcdxx)
-        {
-            if (IsBusy)
-                return;
-            IsBusy = true;
-            try
+            LoadItemsCommand = new Command(() => Load(() =>
             {
-                var content = GetContent(@"http://api.factory.example/api/Mem/GetNewRopan?Frcdxx=" + Frcdxx);
-                if (!string.IsNullOrWhiteSpace(content))
-                {
-                    var items = JsonConvert.DeserializeObject<NRopan>(content);
-                    NRItems.Clear();
-                    foreach (var item in items.Table)
-                        NRItems.Add(item);
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
-            }
-            IsBusy = false;
+                var items = Get<NRopan>(@"http://api.factory.example/api/Mem/GetNewRopan?Frcdxx=" + Frcdxx);
+                NRItems.Clear();
+                foreach (var item in items?.Table ?? new NewRopan[0])
+                    NRItems.Add(item);
+            }));
         }
     }
 }
