@@ -134,6 +134,10 @@ namespace Xamarin.Forms.Platform.Android
             {
                 Console.WriteLine("error: " + e.Message);
             }
+            catch (Exception e)
+            {
+                Console.WriteLine("crash: " + e.GetBaseException().Message);
+            }
             return transcript.Text.Substring(mark);
         }
 
@@ -238,8 +242,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void Select(string list, int row)
         {
-            var view = Find<ListView>(Page, list);
-            view.NotifyRowTapped(row - 1, Cells(view)[row - 1]);
+            Find<ListView>(Page, list).NotifyRowTapped(row - 1, (Cell)CellOf(list, row));
         }
 
         Element CellOf(string list, int row)
