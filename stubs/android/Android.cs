@@ -5,10 +5,10 @@ namespace Android.Runtime
 {
     public static class ResourceIdManager
     {
-        static bool updated;
-
-        /// <summary>Android fills the resource ids here; the stand-in has no resources, so it only notes the call.</summary>
-        public static void UpdateIdValues() => updated = true;
+        /// <summary>Android fills the resource ids here; the stand-in has no resources to fill.</summary>
+        public static void UpdateIdValues()
+        {
+        }
     }
 }
 

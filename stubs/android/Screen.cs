@@ -294,6 +294,13 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The page on screen as text: title, toolbar, the visible views and list rows, the alert.</summary>
         public string Show()
         {
+            string shows = null;
+            Ui.Invoke(() => shows = Render());
+            return shows;
+        }
+
+        string Render()
+        {
             var text = new StringBuilder();
             var page = Page;
             if (page != null)
