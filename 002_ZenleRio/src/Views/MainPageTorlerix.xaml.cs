@@ -19,7 +19,7 @@ namespace ZenleRio.Views
         /// <summary>
         /// Opens the page of a menu entry as the new Detail and closes the flyout.
         /// </summary>
-        public async Task NavigateFromMenu(int id)
+        public Task NavigateFromMenu(int id)
         {
             Page page;
             switch ((MenuItemType)id)
@@ -34,7 +34,7 @@ namespace ZenleRio.Views
             }
             Detail = new NavigationPage(page);
             IsPresented = false;
-            await Task.CompletedTask;
+            return Task.CompletedTask;
         }
     }
 }
