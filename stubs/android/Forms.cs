@@ -14,14 +14,11 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle)
         {
             Device.PlatformServices = new Platform.Android.PlatformServices(Platform.Android.Screen.Current.Ui);
             Device.Info = new Platform.Android.ScreenInfo();
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResources>();
-            IsInitialized = true;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the phone's display and touch: a text screen that shows the page on screen and takes commands
 // (type, tap, select, pick, refresh, menu, back, yes/no/ok, show, quit), the same calls public for the tests.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -48,8 +47,7 @@ namespace Xamarin.Forms.Platform.Android
         public static Screen Launch(System.Reflection.Assembly app)
         {
             Current?.Stop();
-            if (Console.Out != transcript)
-                Console.SetOut(transcript);
+            Console.SetOut(transcript);
             transcript.Clear();
             Routing.Register();
             Current = new Screen();
@@ -242,10 +240,10 @@ namespace Xamarin.Forms.Platform.Android
 
         void Select(string list, int row)
         {
-            Find<ListView>(Page, list).NotifyRowTapped(row - 1, (Cell)CellOf(list, row));
+            Find<ListView>(Page, list).NotifyRowTapped(row - 1, CellOf(list, row));
         }
 
-        Element CellOf(string list, int row)
+        Cell CellOf(string list, int row)
         {
             var cells = Cells(Find<ListView>(Page, list));
             return row >= 1 && row <= cells.Count ? cells[row - 1] : throw new ScreenError("no row " + row + " in " + list);

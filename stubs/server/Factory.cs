@@ -52,12 +52,11 @@ namespace ZenleRio.Server
         public IEnumerable<Slip> SlipsOf(string bvicd, int blocka) =>
             Slips.Where(s => s.Bvicd == bvicd && s.Blocka == blocka);
 
-        public string SendOtp(string mobile)
+        public void SendOtp(string mobile)
         {
             var otp = RandomNumberGenerator.GetInt32(0, 100000).ToString("00000");
             Otps[mobile] = otp;
             Console.WriteLine($"SMS to {mobile}: {otp}");
-            return otp;
         }
 
         /// <summary>True when the OTP is the one last sent to the mobile; it is used up then.</summary>

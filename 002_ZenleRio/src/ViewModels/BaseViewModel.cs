@@ -2,8 +2,8 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
-using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
 
 namespace ZenleRio.ViewModels
 {
