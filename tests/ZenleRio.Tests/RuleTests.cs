@@ -133,6 +133,10 @@ namespace ZenleRio.Tests
             phone.Do("tap BtnSendotp");
             Assert.Equal("ALERT Information: This number is not registered with the factory [OK]", phone.Alert);
             Assert.Empty(phone.Server.Otps);
+            phone.Do("ok");
+            phone.Do("type Mobile 9876500003");
+            phone.Do("tap BtnSendotp");
+            Assert.True(phone.Server.Otps.ContainsKey("9876500003"));
         }
 
         [Fact]

@@ -150,6 +150,7 @@ namespace ZenleRio.Views
                                 if (Rightempty == "This number not register with SUGAR FACTORY")
                                 {
                                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("NotRegistered"), FunctionLib.Getfromresx("MsgOk"));
+                                    IsBusy = false;
                                     return;
 
                                 }
