@@ -13,6 +13,16 @@ namespace ZenleRio.Tests
             Assert.Equal("ALERT Alert: Please Update the Latest version of App [Ok]", phone.Alert);
             var screen = phone.Do("ok");
             Assert.Contains("opened https://play.google.com/store/apps/details?id=com.ZenleRio.ZenleRio", screen);
+            System.Environment.SetEnvironmentVariable("ZENLERIO_APP_VERSION", "0.9.1");
+            try
+            {
+                using var older = new Phone();
+                Assert.Equal("ALERT Alert: Please Update the Latest version of App [Ok]", older.Alert);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ZENLERIO_APP_VERSION", null);
+            }
         }
 
         [Fact]
@@ -132,6 +142,9 @@ namespace ZenleRio.Tests
             Assert.Contains("Block No 12/1", screen);
             Assert.Contains("1. 5001 | A | " + System.DateTime.Today.AddDays(-6).ToString("dd/MM/yyyy") + " | 10.250 | Sari", screen);
             Assert.Contains("3\n  Total Weight\n  30.875", screen);
+            phone.Do("refresh _WeightlistView");
+            var totals = (Views.WeightListViewModel)phone.Screen.Page.BindingContext;
+            Assert.Equal((30.875, 3.0), (totals.Weight01, totals.Nos01));
         }
 
         [Fact]
@@ -155,6 +168,10 @@ namespace ZenleRio.Tests
             Assert.Equal("ALERT Infromation!: Register Sucessfuly [OK]", phone.Alert);
             var deposit = phone.Server.Deposits.Single(d => d.Frcd == 1001);
             Assert.Equal((0, 5000), (deposit.Rate, deposit.Amount));
+            phone.Do("ok");
+            phone.Do("type RateView 1 Amount 6000");
+            phone.Do("tap RateView 1 Submit");
+            Assert.Equal(6000, deposit.Amount);
         }
 
         [Fact]

@@ -66,6 +66,7 @@ namespace ZenleRio.Tests
                 phone.Otp("9876500002", right: false);
                 Assert.Equal("ALERT Information!: Invalid OTP [OK]", phone.Alert);
                 Assert.Null(phone.Server.Phone("new-phone"));
+                ResendsOtp(phone, "9876500002");
             }
             using (var phone = new Phone())
             {
@@ -77,6 +78,7 @@ namespace ZenleRio.Tests
                 phone.Otp("9876500001", right: false);
                 Assert.Equal("ALERT Information!: Invalid OTP [OK]", phone.Alert);
                 Assert.Equal("1234", phone.Server.Phone(Phone.Registered).Pin);
+                ResendsOtp(phone, "9876500001");
             }
             using (var phone = Phone.LoggedIn())
             {
@@ -86,7 +88,16 @@ namespace ZenleRio.Tests
                 phone.Otp("9876500003", right: false);
                 Assert.Equal("ALERT Information!: Invalid OTP [OK]", phone.Alert);
                 Assert.Equal(new[] { "9876500001" }, phone.Server.Phone(Phone.Registered).Mobiles);
+                ResendsOtp(phone, "9876500003");
             }
+        }
+
+        static void ResendsOtp(Phone phone, string mobile)
+        {
+            phone.Do("ok");
+            phone.Server.Otps.Clear();
+            phone.Do("tap BtnSendotp");
+            Assert.True(phone.Server.Otps.ContainsKey(mobile));
         }
 
         [Fact]
@@ -118,6 +129,14 @@ namespace ZenleRio.Tests
             phone.Do("type ReEnterPin 5556");
             phone.Otp("9876500001");
             Assert.Equal("ALERT Information: The two PINs are not the same [OK]", phone.Alert);
+            phone.Do("ok");
+            phone.Do("type EnterPin 5555");
+            phone.Do("type ReEnterPin 5555");
+            System.Environment.SetEnvironmentVariable("ZENLERIO_SERVER", "http://127.0.0.1:1");
+            phone.Do("type Opt5 x");
+            Assert.StartsWith("ALERT Information!: System.Net.WebException", phone.Alert);
+            phone.Do("ok");
+            Assert.IsType<Views.PinPage>(phone.Screen.Application.MainPage);
         }
 
         [Fact]
@@ -163,6 +182,8 @@ namespace ZenleRio.Tests
             using var phone = Phone.LoggedIn(s => s.AnamatOpen = false);
             phone.Menu(2);
             Assert.Equal("ALERT Information!: This Option Not Open Now [OK]", phone.Alert);
+            phone.Do("ok");
+            Assert.Equal("MemberPage", phone.Page);
         }
     }
 }

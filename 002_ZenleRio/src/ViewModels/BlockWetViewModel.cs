@@ -19,7 +19,7 @@ namespace ZenleRio.ViewModels
             RBItems = new ObservableCollection<RBItem>();
             LoadItemsCommand = new Command(() => Load(() =>
             {
-                var items = Get<RBlockWeight>(@"http://api.factory.example/api/Mem/GetBlockWeight?Frcdxx=" + Frcdxx);
+                var items = Get<RBlockWeight>(@"https://api.factory.example/api/Mem/GetBlockWeight?Frcdxx=" + Frcdxx);
                 RBItems.Clear();
                 BWeight01 = 0;
                 foreach (var item in items?.Table ?? new RBItem[0])

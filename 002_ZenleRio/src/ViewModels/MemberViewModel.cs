@@ -15,11 +15,11 @@ namespace ZenleRio.ViewModels
             MItems = new ObservableCollection<MItem>();
             LoadItemsCommand = new Command(() => Load(() =>
             {
-                var items = Get<MemberList>(@"http://api.factory.example/api/Mem/GetMember?Devicexx=" + App.DeviceID01);
+                var items = Get<MemberList>(@"https://api.factory.example/api/Mem/GetMember?Devicexx=" + App.DeviceID01);
                 MItems.Clear();
                 foreach (var item in items?.Table ?? new MItem[0])
                     MItems.Add(item);
-                var report = Get<WeightReport>(@"http://api.factory.example/api/Mem/GetWeightReport?Devicexx=" + App.DeviceID01);
+                var report = Get<WeightReport>(@"https://api.factory.example/api/Mem/GetWeightReport?Devicexx=" + App.DeviceID01);
                 foreach (var row in report?.Table ?? new WReport[0])
                 {
                     App.Todayxx = row.Today;

@@ -65,12 +65,12 @@ namespace ZenleRio.Views
                     return;
                 }
 
-                var _webApiServiceCaller = WebRequest.Create(string.Format(@"http://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + Pre.Amount.ToString() + "&Ratexx=" + Pre.Rate.ToString(), authHeader));
+                var _webApiServiceCaller = WebRequest.Create(string.Format(@"https://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + Pre.Amount.ToString() + "&Ratexx=" + Pre.Rate.ToString(), authHeader));
 
                 _webApiServiceCaller.ContentType = "application /json";
                 _webApiServiceCaller.Method = "GET";
 
-                using (HttpWebResponse response = _webApiServiceCaller.GetResponse() as HttpWebResponse)
+                using (HttpWebResponse response = await _webApiServiceCaller.GetResponseAsync() as HttpWebResponse)
                 {
                     if (response.StatusCode != HttpStatusCode.OK)
                         System.Console.Out.WriteLine(
@@ -90,6 +90,7 @@ namespace ZenleRio.Views
                             if (dataObjects == "Register Sucessfuly")
                             {
                                 await DisplayAlert("Infromation!", dataObjects, "OK");
+                                IsBusy = false;
                                 return;
                             }
                             else if (dataObjects == "Server Not Connected")

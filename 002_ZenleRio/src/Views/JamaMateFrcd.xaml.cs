@@ -24,7 +24,7 @@ namespace ZenleRio.Views
             CheckForOpen();
             // CheckForOpen is not awaited. This check sees only what it set before its first
             // await: the "Open" and empty-body replies, or an early return on IsBusy that leaves
-            // the 1 from above.
+            // the 1 from above. The closed replies go back to the main page after their alert.
             if (App.Tit01 == 0)
             {
 
@@ -50,7 +50,7 @@ namespace ZenleRio.Views
 
                     IsBusy = true;
 
-                    WebRequest req = WebRequest.Create(String.Format("http://api.zenlerio.example/api/DMem/GetAnamatOpCl?OPclFrcdxx=check", ipadd));
+                    WebRequest req = WebRequest.Create(String.Format("https://api.zenlerio.example/api/DMem/GetAnamatOpCl?OPclFrcdxx=check", ipadd));
                     req.ContentType = "application /json";
                     req.Method = "GET";
                     using (HttpWebResponse response = req.GetResponse() as HttpWebResponse)
@@ -84,6 +84,7 @@ namespace ZenleRio.Views
                                     await DisplayAlert("Information!", opcl, "OK");
                                     IsBusy = false;
                                     App.Tit01 = 0;
+                                    Application.Current.MainPage = new MainPageTorlerix();
                                     return;
                                 }
                                 else if (opcl == ("This Option Not Open Now"))
@@ -91,6 +92,7 @@ namespace ZenleRio.Views
                                     await DisplayAlert("Information!", opcl, "OK");
                                     IsBusy = false;
                                     App.Tit01 = 0;
+                                    Application.Current.MainPage = new MainPageTorlerix();
                                     return;
                                 }
                             }
@@ -106,6 +108,7 @@ namespace ZenleRio.Views
                 // strings, so any other reply counts as closed.
                 IsBusy = false;
                 App.Tit01 = 0;
+                Application.Current.MainPage = new MainPageTorlerix();
             }
             catch (Exception ex)
             {

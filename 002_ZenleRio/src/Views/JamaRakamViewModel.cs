@@ -16,7 +16,7 @@ namespace ZenleRio.Views
             Jamas = new ObservableCollection<Jama>();
             LoadItemsCommand = new Command(() => Load(() =>
             {
-                var items = Get<JamaAmt>(@"http://api.cooperative.example/api/DMem/GetAnamat?AFrcdxx=" + Frcdxx);
+                var items = Get<JamaAmt>(@"https://api.cooperative.example/api/DMem/GetAnamat?AFrcdxx=" + Frcdxx);
                 Jamas.Clear();
                 foreach (var item in items?.Table ?? new Jama[0])
                     Jamas.Add(item);

@@ -46,9 +46,8 @@ namespace ZenleRio.Views
         async void checkVersionAsync()
         {
           
-                // Warns when Major is at most 6 and Minor below 6: 6.0 or 5.1 warns, 6.6 or 7.0
-                // does not.
-                if (Device.OS == TargetPlatform.Android && Plugin.DeviceInfo.CrossDeviceInfo.Current.VersionNumber.Major <= 6 && Plugin.DeviceInfo.CrossDeviceInfo.Current.VersionNumber.Minor < 6)
+                // Warns below the minimum Android version 9: 8.1 or 7.0 warns, 9.0 does not.
+                if (Device.OS == TargetPlatform.Android && Plugin.DeviceInfo.CrossDeviceInfo.Current.VersionNumber.Major < 9)
                 {
                     await DisplayAlert("Version Error!", "Your Device Version is Incompatible, Minimum Required Version is 9", "OK");
                 }

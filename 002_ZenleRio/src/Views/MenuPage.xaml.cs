@@ -52,7 +52,7 @@ namespace ZenleRio.Views
                 if (IsBusy)
                     return;
                 IsBusy = true;
-                WebRequest request = WebRequest.Create(string.Format("http://api.coop-portal.example/api/dmem/GetLanguage?GMobilexx=" + App.DeviceID01, costcenter));
+                WebRequest request = WebRequest.Create(string.Format("https://api.coop-portal.example/api/dmem/GetLanguage?GMobilexx=" + App.DeviceID01, costcenter));
                 request.ContentType = "application/json";
                 request.Method = "GET";
 

@@ -48,11 +48,13 @@ namespace ZenleRio.Views
                     // This is the UTF-8 byte count, not the character count. For example, "é" is
                     // one character but two bytes.
                     request.ContentLength = json1Byte.Length;
-                    var stream = request.GetRequestStream();
-                    stream.Write(json1Byte, 0, json1Byte.Length);
-                    // The body must be fully written and the stream closed before GetResponse is
-                    // called.
-                    stream.Close();
+                    using (var stream = request.GetRequestStream())
+                    {
+                        stream.Write(json1Byte, 0, json1Byte.Length);
+                        // The body must be fully written and the stream closed before GetResponse is
+                        // called.
+                        stream.Close();
+                    }
                     using (var response = request.GetResponse() as HttpWebResponse)
                     {
                         if (response.StatusCode != HttpStatusCode.OK)
@@ -96,8 +98,9 @@ namespace ZenleRio.Views
                 }
                 catch (Exception ex)
                 {
-                    // Any failure, including error statuses thrown by GetResponse, is only logged.
-                    // The page stays open with no alert.
+                    // Any failure, including error statuses thrown by GetResponse, is shown and
+                    // logged. The page stays open.
+                    await DisplayAlert("Information!", "Entry not saved...", "OK");
                     Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                     return;
                 }

@@ -15,7 +15,7 @@ namespace ZenleRio.Views
             NRItems = new ObservableCollection<NewRopan>();
             LoadItemsCommand = new Command(() => Load(() =>
             {
-                var items = Get<NRopan>(@"http://api.factory.example/api/Mem/GetNewRopan?Frcdxx=" + Frcdxx);
+                var items = Get<NRopan>(@"https://api.factory.example/api/Mem/GetNewRopan?Frcdxx=" + Frcdxx);
                 NRItems.Clear();
                 foreach (var item in items?.Table ?? new NewRopan[0])
                     NRItems.Add(item);

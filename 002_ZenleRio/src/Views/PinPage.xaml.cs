@@ -50,7 +50,7 @@ namespace ZenleRio.Views
                         return;
 
                     IsBusy = true;
-                    WebRequest req = WebRequest.Create(string.Format("http://api.zenlerio.example/api/Register/VerifyPin?Devicexx="+App.DeviceID01+"&Pinxx="+OPtxx, responseContent));
+                    WebRequest req = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/VerifyPin?Devicexx="+App.DeviceID01+"&Pinxx="+Uri.EscapeDataString(OPtxx), responseContent));
                     req.ContentType = "application/json";
                     req.Method = "GET";
                     using (HttpWebResponse response = req.GetResponse() as HttpWebResponse)

@@ -96,7 +96,7 @@ namespace ZenleRio.Views
                         return;
                     IsBusy = true;
                     // For getting the data from server
-                    WebRequest request = WebRequest.Create(string.Format("http://api.zenlerio.example/api/Register/CheckRegister?Mobilexx=" + selectedItem.Text, Token));
+                    WebRequest request = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text), Token));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -126,6 +126,7 @@ namespace ZenleRio.Views
                                         Opt4.IsVisible = true;
                                         Opt5.IsVisible = true;
                                     }
+                                    IsBusy = false;
                                     return;
                                 }
                                 if (Rightempty == "This number allready register with other device")
@@ -144,6 +145,7 @@ namespace ZenleRio.Views
                                             Opt5.IsVisible = true;
                                         }
                                     }
+                                    IsBusy = false;
                                     return;
 
                                 }
@@ -163,6 +165,7 @@ namespace ZenleRio.Views
                 }
                 catch (Exception j)
                 {
+                    await DisplayAlert("Information!", j.ToString(), "OK");
                     Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", j);
                 }
                 IsBusy = false;
@@ -188,7 +191,7 @@ namespace ZenleRio.Views
                     string DeviceID01 = App.DeviceID01;
 
                     // For getting the data from server
-                    WebRequest request = WebRequest.Create(string.Format("http://api.zenlerio.example/api/Register/VerifyOTP?Mobilexx=" + Mobile.Text + "&OTPxx=" + OPtxx + "&Devicexx=" + DeviceID01, Token));
+                    WebRequest request = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/VerifyOTP?Mobilexx=" + Uri.EscapeDataString(Mobile.Text) + "&OTPxx=" + Uri.EscapeDataString(OPtxx) + "&Devicexx=" + DeviceID01, Token));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -224,6 +227,7 @@ namespace ZenleRio.Views
                 }
                 catch (Exception j)
                 {
+                    await DisplayAlert("Information!", j.ToString(), "OK");
                     Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", j);
                 }
                 IsBusy = false;
@@ -245,7 +249,7 @@ namespace ZenleRio.Views
                 string DeviceID01 = App.DeviceID01;
 
                 // For getting the data from server
-                WebRequest request = WebRequest.Create(string.Format("http://api.zenlerio.example/api/Register/SendOPT?Mobilexx=" + Mobilexx + "&Devicexx=" + DeviceID01, Token));
+                WebRequest request = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + DeviceID01, Token));
                 request.ContentType = "application/json";
                 request.Method = "GET";
                 using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)

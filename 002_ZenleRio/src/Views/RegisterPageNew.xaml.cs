@@ -99,7 +99,7 @@ namespace ZenleRio.Views
                         return;
                     IsBusy = true;
 
-                    var request = (HttpWebRequest)WebRequest.Create(String.Format("http://api.canemill.example/api/Register/CheckRegister?Mobilexx=" + selectedItem.Text + "", APIKEY));
+                    var request = (HttpWebRequest)WebRequest.Create(String.Format("https://api.canemill.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text) + "", APIKEY));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -135,6 +135,7 @@ namespace ZenleRio.Views
                                         else
                                         {
                                             this.EnterPin.Text = App.Pin01;
+                                            this.ReEnterPin.Text = App.Pin01;
                                         }
 
                                         this.LblOtp.IsVisible = true;
@@ -146,6 +147,7 @@ namespace ZenleRio.Views
                                         App.Mobilexx = Mobile.Text;
                                         this.Mobile.IsReadOnly = true;
                                     }
+                                    this.IsBusy = false;
                                     return;
                                 }
                                 if (dad == "This number allready register with other device")
@@ -163,6 +165,11 @@ namespace ZenleRio.Views
                                                 this.EnterPin.IsVisible = true;
                                                 this.ReEnterPin.IsVisible = true;
                                             }
+                                            else
+                                            {
+                                                this.EnterPin.Text = App.Pin01;
+                                                this.ReEnterPin.Text = App.Pin01;
+                                            }
                                             this.LblOtp.IsVisible = true;
                                             this.Opt1.IsVisible = true;
                                             this.Opt2.IsVisible = true;
@@ -174,6 +181,7 @@ namespace ZenleRio.Views
                                         }
                                     }
                                     else { }
+                                    this.IsBusy = false;
                                     return;
                                 }
                                 if (dad == "This number not register with SUGAR FACTORY")
@@ -189,6 +197,7 @@ namespace ZenleRio.Views
                 }
                 catch (Exception xx)
                 {
+                    await DisplayAlert("Information!", xx.ToString(), "OK");
                     Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", xx);
                     this.IsBusy = false;
                     return;
@@ -257,15 +266,17 @@ namespace ZenleRio.Views
 
 
                     Byte[] myPostDataBytes = System.Text.Encoding.UTF8.GetBytes(myJson);
-                    var request = (HttpWebRequest)WebRequest.Create(String.Format("http://api.canemill.example/api/Register/PostOTP?Entryxx=1", APIKEY));
+                    var request = (HttpWebRequest)WebRequest.Create(String.Format("https://api.canemill.example/api/Register/PostOTP?Entryxx=1", APIKEY));
                     request.ContentType = "application/json";
                     request.Method = "POST";
                     request.ContentLength = myPostDataBytes.Length;
-                    System.IO.Stream requestStream = request.GetRequestStream();
-                    //write bytes from Array to stream
-                    requestStream.Write(myPostDataBytes, 0, myPostDataBytes.Length);
-                    // Close stream
-                    requestStream.Close();
+                    using (System.IO.Stream requestStream = request.GetRequestStream())
+                    {
+                        //write bytes from Array to stream
+                        requestStream.Write(myPostDataBytes, 0, myPostDataBytes.Length);
+                        // Close stream
+                        requestStream.Close();
+                    }
 
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
                     {
@@ -308,6 +319,7 @@ namespace ZenleRio.Views
                 }
                 catch (Exception xx)
                 {
+                    await DisplayAlert("Information!", xx.ToString(), "OK");
                     Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", xx);
                     this.IsBusy = false;
                     return;
@@ -329,7 +341,7 @@ namespace ZenleRio.Views
             {
                 string APIKEY = "YOUR_API_KEY";
                 this.IsBusy = true;
-                var request = (HttpWebRequest)WebRequest.Create(String.Format("http://api.canemill.example/api/Register/SendOPT?Mobilexx=" + Mobilexx + "&Devicexx=" + App.DeviceID01, APIKEY));
+                var request = (HttpWebRequest)WebRequest.Create(String.Format("https://api.canemill.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01, APIKEY));
                 request.ContentType = "application/json";
                 request.Method = "GET";
 

@@ -92,13 +92,15 @@ namespace ZenleRio.Views
                     var datastr = "";
                     datastr = "{\"deviceid\":\"" + App.DeviceID01 + "\",\"model\":\"" + App.Model01 + "\",\"ver\": \"" + App.Ver01 + "\",\"platform\":\"" + App.Platform01 + "\",\"manuf\":\"" + App.Manufacture01 + "\",\"pwdzz\":\"" + EnterPin.Text + "\",\"otpzz\":\"" + OPtxx + "\",\"mobile\":\"" + EnterMobile.Text + "\"}";
                     byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(datastr);
-                    var request = WebRequest.Create(string.Format(@"http://api.caneportal.example/api/Register/PostOTP?Entryxx=0", url01));
+                    var request = WebRequest.Create(string.Format(@"https://api.caneportal.example/api/Register/PostOTP?Entryxx=0", url01));
                     request.ContentType = "application/json";
                     request.Method = "POST";
                     request.ContentLength = byteArray.Length;
-                    var dataStream = request.GetRequestStream();
-                    dataStream.Write(byteArray, 0, byteArray.Length);
-                    dataStream.Close();
+                    using (var dataStream = request.GetRequestStream())
+                    {
+                        dataStream.Write(byteArray, 0, byteArray.Length);
+                        dataStream.Close();
+                    }
                     using (var response = request.GetResponse() as HttpWebResponse)
                     {
                         if (response?.StatusCode != HttpStatusCode.OK)
@@ -138,11 +140,12 @@ namespace ZenleRio.Views
                 }
                 catch (Exception ex)
                 {
+                    await DisplayAlert("Information!", ex.ToString(), "OK");
                     Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                 }
                 IsBusy = false;
                 App.Mobilexx = EnterMobile.Text;
-                Application.Current.MainPage = new MainPageTorlerix();
+                Application.Current.MainPage = new PinPage();
             }
             catch (Exception ex)
             {
@@ -170,7 +173,7 @@ namespace ZenleRio.Views
                     }
                     {
                         IsBusy = true;
-                        var request = WebRequest.Create(string.Format(@"http://api.caneportal.example/api/Register/VerifyMobile?VMobilexx=" + CopyData?.Text + "&VDevicexx=" + App.DeviceID01, url01));
+                        var request = WebRequest.Create(string.Format(@"https://api.caneportal.example/api/Register/VerifyMobile?VMobilexx=" + Uri.EscapeDataString(CopyData?.Text) + "&VDevicexx=" + App.DeviceID01, url01));
                         request.ContentType = "application /json";
                         request.Method = "GET";
                         using (var response = request.GetResponse() as HttpWebResponse)
@@ -203,6 +206,7 @@ namespace ZenleRio.Views
                                             LblRePin.IsVisible = true;
                                             LblOtp.IsVisible = true;
                                         }
+                                        IsBusy = false;
                                         return;
                                     }
                                     else if (scaninfo == "This number not register with SUGAR FACTORY")
@@ -241,7 +245,7 @@ namespace ZenleRio.Views
             {
                 const string url01 = "198440";
                     IsBusy = true;
-                    var request = WebRequest.Create(string.Format(@"http://api.caneportal.example/api/Register/SendOPT?Mobilexx=" + Mobilexx + "&Devicexx=" + App.DeviceID01, url01));
+                    var request = WebRequest.Create(string.Format(@"https://api.caneportal.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01, url01));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (var response = request.GetResponse() as HttpWebResponse)

@@ -3,7 +3,9 @@ using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Plugin.DeviceInfo;
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -73,13 +75,13 @@ namespace ZenleRio.Views
 
 
                 WebRequest request = WebRequest.Create(
-                  string.Format(@"http://api.zenlerio.example/api/versioncheck/checkversion", cus_mobile));
+                  string.Format(@"https://api.zenlerio.example/api/versioncheck/checkversion", cus_mobile));
 
                 request.ContentType = "application/json";
                 request.Method = "GET";
 
 
-                using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                using (HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse)
                 {
                     if (response.StatusCode != HttpStatusCode.OK)
                         Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", response.StatusDescription);
@@ -97,7 +99,7 @@ namespace ZenleRio.Views
                             {
                                     string localversion = Xamarin.Essentials.VersionTracking.CurrentVersion;
                                     string localversion1 = CrossDeviceInfo.Current.Version;
-                                    if (table1.Version > Convert.ToDouble(localversion))
+                                    if (table1.Version > Convert.ToDouble(string.Join(".", localversion.Split('.').Take(2)), CultureInfo.InvariantCulture))
                                     {
                                         await DisplayAlert("Alert", "Please Update the Latest version of App", "Ok");
                                     if (table1.ForceUpdate == "Y")
@@ -145,12 +147,12 @@ namespace ZenleRio.Views
 
 
                 WebRequest request = WebRequest.Create(
-                 string.Format(@"http://api.zenlerio.example/api/Register/VerifyDevice?Devicexx=" + App.DeviceID01, cus_mobile));
+                 string.Format(@"https://api.zenlerio.example/api/Register/VerifyDevice?Devicexx=" + App.DeviceID01, cus_mobile));
                 request.ContentType = "application/json";
                 request.Method = "GET";
 
 
-                using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                using (HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse)
                 {
                     if (response.StatusCode != HttpStatusCode.OK)
                         Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", response.StatusDescription);
@@ -178,6 +180,7 @@ namespace ZenleRio.Views
                             {
                                 App.Mobilexx = jdata;
                                 await Navigation.PushModalAsync(new NavigationPage(new PinPage()));
+                                IsBusy = false;
                                 return;
                             }
                         }

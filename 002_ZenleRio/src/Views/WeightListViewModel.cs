@@ -55,7 +55,7 @@ namespace ZenleRio.Views
             IsBusy = true;
             try
             {
-                var request = WebRequest.Create(string.Format(@"http://api.factory.example/api/Mem/GetWeightbyBlock?Bvicdxx=" + Bvicdxx + "&Blockaxx=" + Blockaxx, CompanyKey));
+                var request = WebRequest.Create(string.Format(@"https://api.factory.example/api/Mem/GetWeightbyBlock?Bvicdxx=" + Bvicdxx + "&Blockaxx=" + Blockaxx, CompanyKey));
                 request.ContentType = "application/json";
                 request.Method = "GET";
 
@@ -74,8 +74,8 @@ namespace ZenleRio.Views
                         }
                         else
                         {
-                            Weight1 = 0;
-                            Nos1 = 0;
+                            Weight01 = 0;
+                            Nos01 = 0;
                             var items = JsonConvert.DeserializeObject<PavatiWeight>(content);
                             // Cleared first so the list holds only this fetch's rows.
                             PItems.Clear();
