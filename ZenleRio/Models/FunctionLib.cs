@@ -23,10 +23,8 @@ namespace ZenleRio.Models
                                  new ResourceManager("ZenleRio.Resources.AppResources",
                                      typeof(TranslateExtension).GetTypeInfo().Assembly));
 
-            var items = App.CurrentLanguage;
-            CultureInfo ci = null;
             // Throws if App.CurrentLanguage is null or not a known culture name.
-            ci = new CultureInfo(items);
+            var ci = new CultureInfo(App.CurrentLanguage);
 
             return resmgr.Value.GetString(Textxx, ci);
         }
@@ -105,11 +103,9 @@ namespace ZenleRio.Models
             // null key.
             if (Text == null)
                 return "";
-            var items = App.CurrentLanguage;
-            CultureInfo ci = null;
             // Translation follows App.CurrentLanguage, not the thread culture, so pages already
             // built keep their text until reloaded.
-            ci = new CultureInfo(items);
+            var ci = new CultureInfo(App.CurrentLanguage);
             var translation = resmgr.Value.GetString(Text, ci);
             if (translation == null)
             {

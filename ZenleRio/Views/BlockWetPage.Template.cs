@@ -13,7 +13,7 @@ namespace ZenleRio.Views
         /// depend on it.
         /// </summary>
         private static string Translate(string key) =>
-            (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            (string)new TranslateExtension { Text = key }.ProvideValue(null);
 
         /// <summary>
         /// Builds the card template once; the factory lambda runs for every cell the list creates

@@ -43,8 +43,6 @@ namespace ZenleRio.Views
             try
             {
 
-                string authHeader = "<auth-token>";
-
                 if (IsBusy)
                     return;
 
@@ -65,7 +63,7 @@ namespace ZenleRio.Views
                     return;
                 }
 
-                var _webApiServiceCaller = WebRequest.Create(string.Format(@"https://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + Pre.Amount.ToString() + "&Ratexx=" + Pre.Rate.ToString(), authHeader));
+                var _webApiServiceCaller = WebRequest.Create(@"https://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + Pre.Amount.ToString() + "&Ratexx=" + Pre.Rate.ToString());
 
                 _webApiServiceCaller.ContentType = "application /json";
                 _webApiServiceCaller.Method = "GET";

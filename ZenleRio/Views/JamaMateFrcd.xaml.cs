@@ -44,13 +44,12 @@ namespace ZenleRio.Views
             {
                 try
                 {
-                    string ipadd = "198440";
                     if (IsBusy)
                         return;
 
                     IsBusy = true;
 
-                    WebRequest req = WebRequest.Create(String.Format("https://api.zenlerio.example/api/DMem/GetAnamatOpCl?OPclFrcdxx=check", ipadd));
+                    WebRequest req = WebRequest.Create("https://api.zenlerio.example/api/DMem/GetAnamatOpCl?OPclFrcdxx=check");
                     req.ContentType = "application /json";
                     req.Method = "GET";
                     using (HttpWebResponse response = req.GetResponse() as HttpWebResponse)

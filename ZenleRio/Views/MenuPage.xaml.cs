@@ -48,11 +48,10 @@ namespace ZenleRio.Views
         {
             try
             {
-                string costcenter = "198440";
                 if (IsBusy)
                     return;
                 IsBusy = true;
-                WebRequest request = WebRequest.Create(string.Format("https://api.coop-portal.example/api/dmem/GetLanguage?GMobilexx=" + App.DeviceID01, costcenter));
+                WebRequest request = WebRequest.Create("https://api.coop-portal.example/api/dmem/GetLanguage?GMobilexx=" + App.DeviceID01);
                 request.ContentType = "application/json";
                 request.Method = "GET";
 

@@ -23,15 +23,11 @@ namespace ZenleRio.Views
 
             try
             {
-                var EntryType = (sender as Button).CommandParameter;
-
                 try
                 {
-                    string deviceId = "198440";
-                    string json = "";
                     // Null Text becomes "", so every key is always sent as a string rather than
                     // null.
-                    json = JsonConvert.SerializeObject(new
+                    var json = JsonConvert.SerializeObject(new
                     {
                         Name = EnterName.Text ?? "",
                         ComName = CompanyName.Text ?? "",
@@ -42,7 +38,7 @@ namespace ZenleRio.Views
                     });
                     var json1Byte = System.Text.Encoding.UTF8.GetBytes(json);
 
-                    var request = WebRequest.Create(string.Format("https://api.millportal.example/api/Sup/PostSup?Entryxx=" + 0 + "", deviceId));
+                    var request = WebRequest.Create("https://api.millportal.example/api/Sup/PostSup?Entryxx=0");
                     request.ContentType = "application/json";
                     request.Method = "POST";
                     // This is the UTF-8 byte count, not the character count. For example, "é" is

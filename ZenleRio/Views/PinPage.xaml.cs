@@ -44,13 +44,11 @@ namespace ZenleRio.Views
                 }
                 try
                 {
-                    var responseContent = "198440";
-
                     if (IsBusy)
                         return;
 
                     IsBusy = true;
-                    WebRequest req = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/VerifyPin?Devicexx="+App.DeviceID01+"&Pinxx="+Uri.EscapeDataString(OPtxx), responseContent));
+                    WebRequest req = WebRequest.Create("https://api.zenlerio.example/api/Register/VerifyPin?Devicexx="+App.DeviceID01+"&Pinxx="+Uri.EscapeDataString(OPtxx));
                     req.ContentType = "application/json";
                     req.Method = "GET";
                     using (HttpWebResponse response = req.GetResponse() as HttpWebResponse)
@@ -59,8 +57,7 @@ namespace ZenleRio.Views
                             Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", response.StatusDescription);
                         using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                         {
-                            var content = string.Empty;
-                            content = reader.ReadToEnd();
+                            var content = reader.ReadToEnd();
                             if (string.IsNullOrWhiteSpace(content))
                             {
                                 Console.Out.WriteLine("Response contained empty body...");
@@ -82,8 +79,7 @@ namespace ZenleRio.Views
                                 else
                                 {
                                     //invalid
-                                    var s = new PinPage();
-                                    await Navigation.PushModalAsync(new NavigationPage(s));
+                                    await Navigation.PushModalAsync(new NavigationPage(new PinPage()));
                                     var duration = TimeSpan.FromSeconds(1);
                                     Vibration.Vibrate();
                                     Vibration.Vibrate(duration);

@@ -91,12 +91,11 @@ namespace ZenleRio.Views
 
                 try
                 {
-                    string Token = "YOUR_API_TOKEN";
                     if (IsBusy)
                         return;
                     IsBusy = true;
                     // For getting the data from server
-                    WebRequest request = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text), Token));
+                    WebRequest request = WebRequest.Create("https://api.zenlerio.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -116,8 +115,7 @@ namespace ZenleRio.Views
                                 if (Rightempty == "Unregister")
                                 {
 
-                                    var Opentp = Registratopmproc(selectedItem.Text);
-                                    if (Opentp)
+                                    if (Registratopmproc(selectedItem.Text))
                                     {
                                         LblOtp.IsVisible = true;
                                         Opt1.IsVisible = true;
@@ -134,8 +132,7 @@ namespace ZenleRio.Views
                                     var answer = await DisplayAlert(FunctionLib.Getfromresx("AlertMsg"), FunctionLib.Getfromresx("UpdateDevice"), FunctionLib.Getfromresx("MsgYes"), FunctionLib.Getfromresx("MsgNo"));
                                     if (answer)
                                     {
-                                        var Opentp = Registratopmproc(selectedItem.Text);
-                                        if (Opentp)
+                                        if (Registratopmproc(selectedItem.Text))
                                         {
                                             LblOtp.IsVisible = true;
                                             Opt1.IsVisible = true;
@@ -187,11 +184,8 @@ namespace ZenleRio.Views
                 }
                 try
                 {
-                    string Token = "YOUR_API_TOKEN";
-                    string DeviceID01 = App.DeviceID01;
-
                     // For getting the data from server
-                    WebRequest request = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/VerifyOTP?Mobilexx=" + Uri.EscapeDataString(Mobile.Text) + "&OTPxx=" + Uri.EscapeDataString(OPtxx) + "&Devicexx=" + DeviceID01, Token));
+                    WebRequest request = WebRequest.Create("https://api.zenlerio.example/api/Register/VerifyOTP?Mobilexx=" + Uri.EscapeDataString(Mobile.Text) + "&OTPxx=" + Uri.EscapeDataString(OPtxx) + "&Devicexx=" + App.DeviceID01);
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -243,13 +237,9 @@ namespace ZenleRio.Views
         {
             try
             {
-
-                string Token = "YOUR_API_TOKEN";
                 IsBusy = true;
-                string DeviceID01 = App.DeviceID01;
-
                 // For getting the data from server
-                WebRequest request = WebRequest.Create(string.Format("https://api.zenlerio.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + DeviceID01, Token));
+                WebRequest request = WebRequest.Create("https://api.zenlerio.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01);
                 request.ContentType = "application/json";
                 request.Method = "GET";
                 using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)

@@ -94,12 +94,11 @@ namespace ZenleRio.Views
                 }
                 try
                 {
-                    string APIKEY = "YOUR_API_KEY";
                     if (IsBusy)
                         return;
                     IsBusy = true;
 
-                    var request = (HttpWebRequest)WebRequest.Create(String.Format("https://api.canemill.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text) + "", APIKEY));
+                    var request = WebRequest.Create("https://api.canemill.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -256,17 +255,12 @@ namespace ZenleRio.Views
                 }
                 try
                 {
-                    string APIKEY = "YOUR_API_KEY";
-                    string myJson = "";
-
-
-
-                    myJson = "{\"deviceid\":\"" + App.DeviceID01 + "\",\"model\":\"" + App.Model01 + "\",\"ver\": \"" + App.Ver01 + "\",\"platform\":\"" + App.Platform01 + "\",\"manuf\":\"" + App.Manufacture01 + "\",\"pwdzz\":\"" + EnterPin.Text + "\",\"otpzz\":\"" + OPtxx + "\",\"mobile\":\"" + Mobile.Text + "\"}";
+                    string myJson = "{\"deviceid\":\"" + App.DeviceID01 + "\",\"model\":\"" + App.Model01 + "\",\"ver\": \"" + App.Ver01 + "\",\"platform\":\"" + App.Platform01 + "\",\"manuf\":\"" + App.Manufacture01 + "\",\"pwdzz\":\"" + EnterPin.Text + "\",\"otpzz\":\"" + OPtxx + "\",\"mobile\":\"" + Mobile.Text + "\"}";
 
 
 
                     Byte[] myPostDataBytes = System.Text.Encoding.UTF8.GetBytes(myJson);
-                    var request = (HttpWebRequest)WebRequest.Create(String.Format("https://api.canemill.example/api/Register/PostOTP?Entryxx=1", APIKEY));
+                    var request = WebRequest.Create("https://api.canemill.example/api/Register/PostOTP?Entryxx=1");
                     request.ContentType = "application/json";
                     request.Method = "POST";
                     request.ContentLength = myPostDataBytes.Length;
@@ -339,9 +333,8 @@ namespace ZenleRio.Views
         {
             try
             {
-                string APIKEY = "YOUR_API_KEY";
                 this.IsBusy = true;
-                var request = (HttpWebRequest)WebRequest.Create(String.Format("https://api.canemill.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01, APIKEY));
+                var request = WebRequest.Create("https://api.canemill.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01);
                 request.ContentType = "application/json";
                 request.Method = "GET";
 

@@ -88,11 +88,9 @@ namespace ZenleRio.Views
 
                 try
                 {
-                    const string url01 = "198440";
-                    var datastr = "";
-                    datastr = "{\"deviceid\":\"" + App.DeviceID01 + "\",\"model\":\"" + App.Model01 + "\",\"ver\": \"" + App.Ver01 + "\",\"platform\":\"" + App.Platform01 + "\",\"manuf\":\"" + App.Manufacture01 + "\",\"pwdzz\":\"" + EnterPin.Text + "\",\"otpzz\":\"" + OPtxx + "\",\"mobile\":\"" + EnterMobile.Text + "\"}";
+                    var datastr = "{\"deviceid\":\"" + App.DeviceID01 + "\",\"model\":\"" + App.Model01 + "\",\"ver\": \"" + App.Ver01 + "\",\"platform\":\"" + App.Platform01 + "\",\"manuf\":\"" + App.Manufacture01 + "\",\"pwdzz\":\"" + EnterPin.Text + "\",\"otpzz\":\"" + OPtxx + "\",\"mobile\":\"" + EnterMobile.Text + "\"}";
                     byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(datastr);
-                    var request = WebRequest.Create(string.Format(@"https://api.caneportal.example/api/Register/PostOTP?Entryxx=0", url01));
+                    var request = WebRequest.Create(@"https://api.caneportal.example/api/Register/PostOTP?Entryxx=0");
                     request.ContentType = "application/json";
                     request.Method = "POST";
                     request.ContentLength = byteArray.Length;
@@ -166,14 +164,13 @@ namespace ZenleRio.Views
                 Entry CopyData = (sender as Button)?.CommandParameter as Entry;
                 try
                 {
-                    const string url01 = "198440";
                     if (IsBusy)
                     {
                         return;
                     }
                     {
                         IsBusy = true;
-                        var request = WebRequest.Create(string.Format(@"https://api.caneportal.example/api/Register/VerifyMobile?VMobilexx=" + Uri.EscapeDataString(CopyData?.Text) + "&VDevicexx=" + App.DeviceID01, url01));
+                        var request = WebRequest.Create(@"https://api.caneportal.example/api/Register/VerifyMobile?VMobilexx=" + Uri.EscapeDataString(CopyData?.Text) + "&VDevicexx=" + App.DeviceID01);
                         request.ContentType = "application /json";
                         request.Method = "GET";
                         using (var response = request.GetResponse() as HttpWebResponse)
@@ -243,9 +240,8 @@ namespace ZenleRio.Views
 
             try
             {
-                const string url01 = "198440";
                     IsBusy = true;
-                    var request = WebRequest.Create(string.Format(@"https://api.caneportal.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01, url01));
+                    var request = WebRequest.Create(@"https://api.caneportal.example/api/Register/SendOPT?Mobilexx=" + Uri.EscapeDataString(Mobilexx) + "&Devicexx=" + App.DeviceID01);
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (var response = request.GetResponse() as HttpWebResponse)

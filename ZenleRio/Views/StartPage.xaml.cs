@@ -69,13 +69,12 @@ namespace ZenleRio.Views
         {
             try
             {
-                string cus_mobile = "198440";
                 if (IsBusy) return;
                 IsBusy = true;
 
 
                 WebRequest request = WebRequest.Create(
-                  string.Format(@"https://api.zenlerio.example/api/versioncheck/checkversion", cus_mobile));
+                  @"https://api.zenlerio.example/api/versioncheck/checkversion");
 
                 request.ContentType = "application/json";
                 request.Method = "GET";
@@ -98,7 +97,6 @@ namespace ZenleRio.Views
                             foreach (VersionTab table1 in jdata.Table)
                             {
                                     string localversion = Xamarin.Essentials.VersionTracking.CurrentVersion;
-                                    string localversion1 = CrossDeviceInfo.Current.Version;
                                     if (table1.Version > Convert.ToDouble(string.Join(".", localversion.Split('.').Take(2)), CultureInfo.InvariantCulture))
                                     {
                                         await DisplayAlert("Alert", "Please Update the Latest version of App", "Ok");
@@ -127,7 +125,6 @@ namespace ZenleRio.Views
         {
             try
             {
-                string cus_mobile = "198440";
                 if (IsBusy) return;
 
                 IsBusy = true;
@@ -147,7 +144,7 @@ namespace ZenleRio.Views
 
 
                 WebRequest request = WebRequest.Create(
-                 string.Format(@"https://api.zenlerio.example/api/Register/VerifyDevice?Devicexx=" + App.DeviceID01, cus_mobile));
+                 @"https://api.zenlerio.example/api/Register/VerifyDevice?Devicexx=" + App.DeviceID01);
                 request.ContentType = "application/json";
                 request.Method = "GET";
 

@@ -48,14 +48,13 @@ namespace ZenleRio.Views
 
         async Task ExecuteLoadItemsCommand(string Bvicdxx, int Blockaxx)
         {
-            var CompanyKey = "COMPANY_KEY";
             // A reload that arrives while a fetch is running is dropped, not queued.
             if (IsBusy)
                 return;
             IsBusy = true;
             try
             {
-                var request = WebRequest.Create(string.Format(@"https://api.factory.example/api/Mem/GetWeightbyBlock?Bvicdxx=" + Bvicdxx + "&Blockaxx=" + Blockaxx, CompanyKey));
+                var request = WebRequest.Create(@"https://api.factory.example/api/Mem/GetWeightbyBlock?Bvicdxx=" + Bvicdxx + "&Blockaxx=" + Blockaxx);
                 request.ContentType = "application/json";
                 request.Method = "GET";
 
