@@ -67,7 +67,7 @@ namespace ZenleRio
         public static double Cropdayxx { get; set; }
 
 
-        public static int Tit01 { get; set; }
+        public static int JamaOpen { get; set; }
 
 
 

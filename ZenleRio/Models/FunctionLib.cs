@@ -73,7 +73,7 @@ namespace ZenleRio.Models
     #endregion
 
 
-    #region SettingsFilewww
+    #region SettingsFile
     public class Settings
     {
         public static readonly Settings Default = new Settings();
@@ -83,7 +83,7 @@ namespace ZenleRio.Models
     #endregion
 
 
-    #region RessourceProvider
+    #region ResourceProvider
     //Instance Extension for easy use in Xaml
     [ContentProperty("Text")]
     public class TranslateExtension : IMarkupExtension

@@ -39,7 +39,7 @@ namespace ZenleRio.Views
         private async void AmtSubmit(object sender, System.EventArgs e)
         {
             var submit = sender as Button;
-            var Pre = submit.CommandParameter as Jama;
+            var jama = submit.CommandParameter as Jama;
             try
             {
 
@@ -48,27 +48,27 @@ namespace ZenleRio.Views
 
                 IsBusy = true;
 
-                if (Pre.Rate != 0 && Pre.Amount != 0)
+                if (jama.Rate != 0 && jama.Amount != 0)
                 {
                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("BothAR"), "Ok");
                     IsBusy = false;
                     return;
                 }
 
-                if (Pre.Rate > 100)
+                if (jama.Rate > 100)
                 {
                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("OverRate"), "Ok");
-                    Pre.Rate = 0;
+                    jama.Rate = 0;
                     IsBusy = false;
                     return;
                 }
 
-                var _webApiServiceCaller = WebRequest.Create(@"https://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + Pre.Amount.ToString() + "&Ratexx=" + Pre.Rate.ToString());
+                var request = WebRequest.Create(@"https://api.cooperative.example/api/DMem/SetAnamat?AFrcdxx=" + App.Frcd02xx.ToString() + "&Amountxx=" + jama.Amount.ToString() + "&Ratexx=" + jama.Rate.ToString());
 
-                _webApiServiceCaller.ContentType = "application /json";
-                _webApiServiceCaller.Method = "GET";
+                request.ContentType = "application /json";
+                request.Method = "GET";
 
-                using (HttpWebResponse response = await _webApiServiceCaller.GetResponseAsync() as HttpWebResponse)
+                using (HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse)
                 {
                     if (response.StatusCode != HttpStatusCode.OK)
                         System.Console.Out.WriteLine(
@@ -84,21 +84,21 @@ namespace ZenleRio.Views
                         }
                         else
                         {
-                            var dataObjects = JsonConvert.DeserializeObject<string>(content);
-                            if (dataObjects == "Register Sucessfuly")
+                            var reply = JsonConvert.DeserializeObject<string>(content);
+                            if (reply == "Register Sucessfuly")
                             {
-                                await DisplayAlert("Infromation!", dataObjects, "OK");
+                                await DisplayAlert("Infromation!", reply, "OK");
                                 IsBusy = false;
                                 return;
                             }
-                            else if (dataObjects == "Server Not Connected")
+                            else if (reply == "Server Not Connected")
                             {
-                                await DisplayAlert("Information!", dataObjects, "OK");
+                                await DisplayAlert("Information!", reply, "OK");
                                 IsBusy = false;
                             }
                             else
                             {
-                                await DisplayAlert("Information!", dataObjects, "OK");
+                                await DisplayAlert("Information!", reply, "OK");
                                 IsBusy = false;
                             }
                         }

@@ -19,13 +19,13 @@ namespace ZenleRio.Views
             App.countSeconds = App.countReset;
             // Defaults to open, so the page builds its list unless CheckForOpen sets 0 before its
             // first await.
-            App.Tit01 = 1;
+            App.JamaOpen = 1;
 
             CheckForOpen();
             // CheckForOpen is not awaited. This check sees only what it set before its first
             // await: the "Open" and empty-body replies, or an early return on IsBusy that leaves
             // the 1 from above. The closed replies go back to the main page after their alert.
-            if (App.Tit01 == 0)
+            if (App.JamaOpen == 0)
             {
 
 
@@ -63,7 +63,7 @@ namespace ZenleRio.Views
                             {
                                 Console.Out.WriteLine("Response contained empty body...");
                                 IsBusy = false;
-                                App.Tit01 = 0;
+                                App.JamaOpen = 0;
                                 return;
                             }
                             else
@@ -75,14 +75,14 @@ namespace ZenleRio.Views
                                 if (opcl == "Open")
                                 {
                                     IsBusy = false;
-                                    App.Tit01 = 1;
+                                    App.JamaOpen = 1;
                                     return;
                                 }
                                 else if (opcl == ("Server Not Connected"))
                                 {
                                     await DisplayAlert("Information!", opcl, "OK");
                                     IsBusy = false;
-                                    App.Tit01 = 0;
+                                    App.JamaOpen = 0;
                                     Application.Current.MainPage = new MainPageTorlerix();
                                     return;
                                 }
@@ -90,7 +90,7 @@ namespace ZenleRio.Views
                                 {
                                     await DisplayAlert("Information!", opcl, "OK");
                                     IsBusy = false;
-                                    App.Tit01 = 0;
+                                    App.JamaOpen = 0;
                                     Application.Current.MainPage = new MainPageTorlerix();
                                     return;
                                 }
@@ -106,7 +106,7 @@ namespace ZenleRio.Views
                 // Reached after an exception or when the reply matches none of the three known
                 // strings, so any other reply counts as closed.
                 IsBusy = false;
-                App.Tit01 = 0;
+                App.JamaOpen = 0;
                 Application.Current.MainPage = new MainPageTorlerix();
             }
             catch (Exception ex)

@@ -30,7 +30,7 @@ namespace ZenleRio.Views
             App.countSeconds--;
             // Each new page starts the countdown again from App.countReset.
             App.countSeconds = App.countReset;
-            App.Tit01 = 0;
+            App.JamaOpen = 0;
             checkVersionAsync();
             App.NewCode = "Add";
 
@@ -84,9 +84,9 @@ namespace ZenleRio.Views
 
         async void OnWeightCheck(object sender, EventArgs e)
         {
-            var Frcd = (sender as Button).CommandParameter as MItem;
+            var member = (sender as Button).CommandParameter as MItem;
 
-            await Navigation.PushAsync(new BlockWetPage(Frcd.frcd));
+            await Navigation.PushAsync(new BlockWetPage(member.frcd));
         }
 
         protected override bool OnBackButtonPressed()
@@ -104,9 +104,9 @@ namespace ZenleRio.Views
 
         async void BtnNewRopan(object sender, EventArgs e)
         {
-            var Frcd = (sender as Button).CommandParameter as MItem;
+            var member = (sender as Button).CommandParameter as MItem;
 
-            await Navigation.PushAsync(new NewRopanPage(Frcd.frcd));
+            await Navigation.PushAsync(new NewRopanPage(member.frcd));
         }
 
         async void Counter_Set(object sender, TextChangedEventArgs e)

@@ -70,18 +70,18 @@ namespace ZenleRio.Views
                         }
                         else
                         {
-                            var model = JsonConvert.DeserializeObject<string>(content);
-                            if (model == "Unregister")
+                            var reply = JsonConvert.DeserializeObject<string>(content);
+                            if (reply == "Unregister")
                             {
                                 await Navigation.PushModalAsync(new NavigationPage(new RegisterPageNew()));
                             }
-                            else if(model== "Server Not Connected")
+                            else if(reply== "Server Not Connected")
                             {
-                                await DisplayAlert("Information!", model, "OK");
+                                await DisplayAlert("Information!", reply, "OK");
                             }
                             else
                             {
-                                App.CurrentLanguage = model;
+                                App.CurrentLanguage = reply;
                                 IsBusy = false;
                                 return;
                             }

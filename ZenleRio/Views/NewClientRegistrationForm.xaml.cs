@@ -72,11 +72,11 @@ namespace ZenleRio.Views
                             {
                                 // The body is a JSON-encoded string, so it is deserialized to
                                 // strip the quotes before it is compared.
-                                var response1 = JsonConvert.DeserializeObject<string>(content);
+                                var reply = JsonConvert.DeserializeObject<string>(content);
                                 // Only this exact reply counts as saved. Any other string shows
                                 // the failure alert, and both branches end the process once the
                                 // alert is dismissed.
-                                if (response1 == "Insert Sucessfuly")
+                                if (reply == "Insert Sucessfuly")
                                 {
                                     await DisplayAlert(FunctionLib.Getfromresx("Information"), "Record Submited", FunctionLib.Getfromresx("MsgOk"));
                                     FunctionLib.KillProcess(Process.GetCurrentProcess().Id);

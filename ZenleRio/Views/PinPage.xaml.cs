@@ -65,16 +65,16 @@ namespace ZenleRio.Views
                             else
                             {
 
-                                var conn = JsonConvert.DeserializeObject<string>(content);
-                                if (conn == "Valid")
+                                var reply = JsonConvert.DeserializeObject<string>(content);
+                                if (reply == "Valid")
                                 {
                                     Application.Current.MainPage = new MainPageTorlerix();
                                     App.Pin01 = OPtxx;
                                     return;
                                 }
-                                else if (conn == "Server Not Connected")
+                                else if (reply == "Server Not Connected")
                                 {
-                                    await DisplayAlert("Information!", conn, "OK");
+                                    await DisplayAlert("Information!", reply, "OK");
                                 }
                                 else
                                 {
@@ -91,18 +91,18 @@ namespace ZenleRio.Views
                     }
 
                 }
-                catch (Exception Ex)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("Information!", Ex.ToString(), "OK");
-                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", Ex);
+                    await DisplayAlert("Information!", ex.ToString(), "OK");
+                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                 }
 
 
                 IsBusy = false;
             }
-            catch (Exception node)
+            catch (Exception ex)
             {
-                throw node;
+                throw ex;
             }
         }
 

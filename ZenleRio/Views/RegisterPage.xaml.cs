@@ -69,14 +69,14 @@ namespace ZenleRio.Views
             {
                 var s = sender as Button;
 
-                var selectedItem = s.CommandParameter as Entry;
+                var mobileEntry = s.CommandParameter as Entry;
 
-                if (selectedItem.Text.Length == 0)
+                if (mobileEntry.Text.Length == 0)
                 {
                     await DisplayAlert("Information!", "Enter Mobile Number", "OK");
                     return;
                 }
-                if (selectedItem.Text == "0123456789")
+                if (mobileEntry.Text == "0123456789")
                 {
 
                     await DisplayAlert("Information!", "OTP Send", "OK");
@@ -95,7 +95,7 @@ namespace ZenleRio.Views
                         return;
                     IsBusy = true;
                     // For getting the data from server
-                    WebRequest request = WebRequest.Create("https://api.zenlerio.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text));
+                    WebRequest request = WebRequest.Create("https://api.zenlerio.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(mobileEntry.Text));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -111,11 +111,11 @@ namespace ZenleRio.Views
                             }
                             else
                             {
-                                string Rightempty = JsonConvert.DeserializeObject<string>(content);
-                                if (Rightempty == "Unregister")
+                                string reply = JsonConvert.DeserializeObject<string>(content);
+                                if (reply == "Unregister")
                                 {
 
-                                    if (Registratopmproc(selectedItem.Text))
+                                    if (RequestOtp(mobileEntry.Text))
                                     {
                                         LblOtp.IsVisible = true;
                                         Opt1.IsVisible = true;
@@ -127,12 +127,12 @@ namespace ZenleRio.Views
                                     IsBusy = false;
                                     return;
                                 }
-                                if (Rightempty == "This number allready register with other device")
+                                if (reply == "This number allready register with other device")
                                 {
                                     var answer = await DisplayAlert(FunctionLib.Getfromresx("AlertMsg"), FunctionLib.Getfromresx("UpdateDevice"), FunctionLib.Getfromresx("MsgYes"), FunctionLib.Getfromresx("MsgNo"));
                                     if (answer)
                                     {
-                                        if (Registratopmproc(selectedItem.Text))
+                                        if (RequestOtp(mobileEntry.Text))
                                         {
                                             LblOtp.IsVisible = true;
                                             Opt1.IsVisible = true;
@@ -146,7 +146,7 @@ namespace ZenleRio.Views
                                     return;
 
                                 }
-                                if (Rightempty == "This number not register with SUGAR FACTORY")
+                                if (reply == "This number not register with SUGAR FACTORY")
                                 {
                                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("NotRegistered"), FunctionLib.Getfromresx("MsgOk"));
                                     IsBusy = false;
@@ -160,10 +160,10 @@ namespace ZenleRio.Views
 
                     }
                 }
-                catch (Exception j)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("Information!", j.ToString(), "OK");
-                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", j);
+                    await DisplayAlert("Information!", ex.ToString(), "OK");
+                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                 }
                 IsBusy = false;
             }
@@ -201,8 +201,8 @@ namespace ZenleRio.Views
                             }
                             else
                             {
-                                string Rightempty = JsonConvert.DeserializeObject<string>(content);
-                                if (Rightempty == "Register Sucessfuly")
+                                string reply = JsonConvert.DeserializeObject<string>(content);
+                                if (reply == "Register Sucessfuly")
                                 {
                                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("Register"), FunctionLib.Getfromresx("MsgOk"));
                                     App.Mobilexx = Mobile.Text;
@@ -210,19 +210,19 @@ namespace ZenleRio.Views
                                     return;
 
                                 }
-                                if (Rightempty == "Invalid OTP")
+                                if (reply == "Invalid OTP")
                                 {
-                                    await DisplayAlert("Information!", Rightempty, "OK");
+                                    await DisplayAlert("Information!", reply, "OK");
                                     return;
                                 }
                             }
                         }
                     }
                 }
-                catch (Exception j)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("Information!", j.ToString(), "OK");
-                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", j);
+                    await DisplayAlert("Information!", ex.ToString(), "OK");
+                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                 }
                 IsBusy = false;
                 Application.Current.MainPage = new MainPageTorlerix();
@@ -233,7 +233,7 @@ namespace ZenleRio.Views
             }
         }
 
-        private bool Registratopmproc(string Mobilexx)
+        private bool RequestOtp(string Mobilexx)
         {
             try
             {
@@ -259,12 +259,12 @@ namespace ZenleRio.Views
                         }
                         else
                         {
-                            string Rightempty = JsonConvert.DeserializeObject<string>(content);
-                            if (Rightempty == "OTP Send")
+                            string reply = JsonConvert.DeserializeObject<string>(content);
+                            if (reply == "OTP Send")
                             {
                                 return true;
                             }
-                            if (Rightempty == "This number not register with TELRITOR")
+                            if (reply == "This number not register with TELRITOR")
                             {
                                 return false;
 
@@ -275,9 +275,9 @@ namespace ZenleRio.Views
                     }
                 }
             }
-            catch (Exception j)
+            catch (Exception ex)
             {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", j);
+                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
             }
             IsBusy = false;
             return false;

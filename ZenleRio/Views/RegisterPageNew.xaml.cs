@@ -68,14 +68,14 @@ namespace ZenleRio.Views
             try
             {
                 var s = sender as Button;
-                var selectedItem = s.CommandParameter as Entry;
-                if (selectedItem.Text.Length != 10)
+                var mobileEntry = s.CommandParameter as Entry;
+                if (mobileEntry.Text.Length != 10)
                 {
 
                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("EnterRegister"), FunctionLib.Getfromresx("MsgOk"));
                     return;
                 }
-                if (selectedItem.Text == "0123456789")
+                if (mobileEntry.Text == "0123456789")
                 {
 
                     App.Mobilexx = Mobile.Text;
@@ -98,7 +98,7 @@ namespace ZenleRio.Views
                         return;
                     IsBusy = true;
 
-                    var request = WebRequest.Create("https://api.canemill.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(selectedItem.Text));
+                    var request = WebRequest.Create("https://api.canemill.example/api/Register/CheckRegister?Mobilexx=" + Uri.EscapeDataString(mobileEntry.Text));
                     request.ContentType = "application/json";
                     request.Method = "GET";
                     using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -118,11 +118,11 @@ namespace ZenleRio.Views
                             }
                             else
                             {
-                                var dad = JsonConvert.DeserializeObject<string>(content);
+                                var reply = JsonConvert.DeserializeObject<string>(content);
 
-                                if (dad == "Unregister")
+                                if (reply == "Unregister")
                                 {
-                                    if (Registratopmproc(selectedItem.Text) == true)
+                                    if (RequestOtp(mobileEntry.Text) == true)
                                     {
                                         if (App.NewCode == "New")
                                         {
@@ -149,13 +149,13 @@ namespace ZenleRio.Views
                                     this.IsBusy = false;
                                     return;
                                 }
-                                if (dad == "This number allready register with other device")
+                                if (reply == "This number allready register with other device")
                                 {
                                     var result = await DisplayAlert(FunctionLib.Getfromresx("AlertMsg"), FunctionLib.Getfromresx("UpdateDevice"), FunctionLib.Getfromresx("MsgYes"), FunctionLib.Getfromresx("MsgNo"));
                                     if (result == true)
 
                                     {
-                                        if (Registratopmproc(selectedItem.Text) == true)
+                                        if (RequestOtp(mobileEntry.Text) == true)
                                         {
                                             if (App.NewCode == "New")
                                             {
@@ -183,7 +183,7 @@ namespace ZenleRio.Views
                                     this.IsBusy = false;
                                     return;
                                 }
-                                if (dad == "This number not register with SUGAR FACTORY")
+                                if (reply == "This number not register with SUGAR FACTORY")
                                 {
                                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("NotRegistered"), FunctionLib.Getfromresx("MsgOk"));
                                     this.IsBusy = false;
@@ -194,22 +194,22 @@ namespace ZenleRio.Views
                         }
                     }
                 }
-                catch (Exception xx)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("Information!", xx.ToString(), "OK");
-                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", xx);
+                    await DisplayAlert("Information!", ex.ToString(), "OK");
+                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                     this.IsBusy = false;
                     return;
                 }
 
                 this.IsBusy = false;
-                App.Mobilexx = selectedItem.Text;
+                App.Mobilexx = mobileEntry.Text;
                 Application.Current.MainPage = new MainPageTorlerix();
                 return;
             }
-            catch (Exception es)
+            catch (Exception ex)
             {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", es);
+                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                 throw;
             }
         }
@@ -289,21 +289,21 @@ namespace ZenleRio.Views
                             }
                             else
                             {
-                                var dad = JsonConvert.DeserializeObject<string>(content);
-                                if (dad == "Register Sucessfuly")
+                                var reply = JsonConvert.DeserializeObject<string>(content);
+                                if (reply == "Register Sucessfuly")
                                 {
                                     await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("Register"), FunctionLib.Getfromresx("MsgOk"));
                                     App.Mobilexx = Mobile.Text;
                                     Application.Current.MainPage = new PinPage();
                                     return;
                                 }
-                                if (dad == "Invalid OTP")
+                                if (reply == "Invalid OTP")
                                 {
-                                    await DisplayAlert("Information!", dad, "OK");
+                                    await DisplayAlert("Information!", reply, "OK");
                                     return;
 
                                 }
-                                await DisplayAlert("Information!", dad, "OK");
+                                await DisplayAlert("Information!", reply, "OK");
                                 FunctionLib.KillProcess(Process.GetCurrentProcess().Id);
 
 
@@ -311,10 +311,10 @@ namespace ZenleRio.Views
                         }
                     }
                 }
-                catch (Exception xx)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("Information!", xx.ToString(), "OK");
-                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", xx);
+                    await DisplayAlert("Information!", ex.ToString(), "OK");
+                    Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                     this.IsBusy = false;
                     return;
                 }
@@ -323,13 +323,13 @@ namespace ZenleRio.Views
                 App.Mobilexx = Mobile.Text;
                 Application.Current.MainPage = new PinPage();
             }
-            catch (Exception es)
+            catch (Exception ex)
             {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", es);
+                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
                 throw;
             }
         }
-        private Boolean Registratopmproc(string Mobilexx)
+        private Boolean RequestOtp(string Mobilexx)
         {
             try
             {
@@ -368,9 +368,9 @@ namespace ZenleRio.Views
                     }
                 }
             }
-            catch (Exception xx)
+            catch (Exception ex)
             {
-                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", xx);
+                Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", ex);
             }
 
             this.IsBusy = false;

@@ -112,9 +112,9 @@ namespace ZenleRio.Views
                             }
                             else
                             {
-                                var scaninfo = JsonConvert.DeserializeObject<string>(content);
+                                var reply = JsonConvert.DeserializeObject<string>(content);
 
-                                if (scaninfo == "Register Sucessfuly")
+                                if (reply == "Register Sucessfuly")
                                 {
                          
                                         await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("PinChange"), FunctionLib.Getfromresx("MsgOk")); 
@@ -123,13 +123,13 @@ namespace ZenleRio.Views
                                         return;
                                  
                                 }
-                                if (scaninfo == "Invalid OTP")
+                                if (reply == "Invalid OTP")
                                 {
-                                    await DisplayAlert("Information!", scaninfo, "OK");
+                                    await DisplayAlert("Information!", reply, "OK");
                                     return;
                                 }
 
-                                await DisplayAlert("Information!", scaninfo, "OK");
+                                await DisplayAlert("Information!", reply, "OK");
                                 FunctionLib.KillProcess(System.Diagnostics.Process.GetCurrentProcess().Id);
 
                             }
@@ -161,7 +161,7 @@ namespace ZenleRio.Views
             }
             try
             {
-                Entry CopyData = (sender as Button)?.CommandParameter as Entry;
+                Entry mobileEntry = (sender as Button)?.CommandParameter as Entry;
                 try
                 {
                     if (IsBusy)
@@ -170,7 +170,7 @@ namespace ZenleRio.Views
                     }
                     {
                         IsBusy = true;
-                        var request = WebRequest.Create(@"https://api.caneportal.example/api/Register/VerifyMobile?VMobilexx=" + Uri.EscapeDataString(CopyData?.Text) + "&VDevicexx=" + App.DeviceID01);
+                        var request = WebRequest.Create(@"https://api.caneportal.example/api/Register/VerifyMobile?VMobilexx=" + Uri.EscapeDataString(mobileEntry?.Text) + "&VDevicexx=" + App.DeviceID01);
                         request.ContentType = "application /json";
                         request.Method = "GET";
                         using (var response = request.GetResponse() as HttpWebResponse)
@@ -186,10 +186,10 @@ namespace ZenleRio.Views
                                 }
                                 else
                                 {
-                                    var scaninfo = JsonConvert.DeserializeObject<string>(content);
-                                    if (scaninfo == "OK")
+                                    var reply = JsonConvert.DeserializeObject<string>(content);
+                                    if (reply == "OK")
                                     {
-                                        if (Registratopmproc(CopyData?.Text))
+                                        if (RequestOtp(mobileEntry?.Text))
                                         {
                                             EnterMobile.IsReadOnly = true;
                                             Opt1.IsVisible = true;
@@ -206,7 +206,7 @@ namespace ZenleRio.Views
                                         IsBusy = false;
                                         return;
                                     }
-                                    else if (scaninfo == "This number not register with SUGAR FACTORY")
+                                    else if (reply == "This number not register with SUGAR FACTORY")
                                     {
                                         await DisplayAlert(FunctionLib.Getfromresx("Information"), FunctionLib.Getfromresx("NotRegistered"), FunctionLib.Getfromresx("MsgOk"));  
                                         IsBusy = false;
@@ -234,7 +234,7 @@ namespace ZenleRio.Views
                 throw ex;
             }
         }
-        private bool Registratopmproc(string Mobilexx)
+        private bool RequestOtp(string Mobilexx)
         {
      
 
@@ -262,12 +262,12 @@ namespace ZenleRio.Views
                             }
                             else
                             {
-                                var scaninfo = JsonConvert.DeserializeObject<string>(content);
-                                if (scaninfo == "OTP Send")
+                                var reply = JsonConvert.DeserializeObject<string>(content);
+                                if (reply == "OTP Send")
                                 {
                                     return true;
                                 }
-                                if (scaninfo == "This number not register with SUGAR FACTORY")
+                                if (reply == "This number not register with SUGAR FACTORY")
                                 {
                                     return false;
                                 }
