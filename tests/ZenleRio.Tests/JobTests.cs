@@ -7,7 +7,7 @@ namespace ZenleRio.Tests
     public class JobTests
     {
         [Fact]
-        public void J01_VersionCheckAtStart()
+        public void VersionCheckAtStart()
         {
             using var phone = new Phone(seed: s => { s.Version = 2.0; s.ForceUpdate = "Y"; });
             Assert.Equal("ALERT Alert: Please Update the Latest version of App [Ok]", phone.Alert);
@@ -26,7 +26,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J02_PhoneCheckAtStart()
+        public void PhoneCheckAtStart()
         {
             using (var phone = new Phone())
                 Assert.Equal("PinPage", phone.Page);
@@ -40,7 +40,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J03_RegisterThisPhone()
+        public void RegisterThisPhone()
         {
             using var phone = new Phone("new-phone");
             phone.Do("type Mobile 9876500002");
@@ -57,7 +57,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J04_NewClientEnquiry()
+        public void NewClientEnquiry()
         {
             using var phone = new Phone("new-phone");
             phone.Do("tap New");
@@ -72,7 +72,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J05_PinLogin()
+        public void PinLogin()
         {
             using var phone = new Phone();
             phone.Pin("1234");
@@ -81,7 +81,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J06_ResetPin()
+        public void ResetPin()
         {
             using var phone = new Phone();
             phone.Do("tap ForgotPin");
@@ -98,7 +98,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J07_MainMenu()
+        public void MainMenu()
         {
             using var phone = Phone.LoggedIn(s => s.Members[0].Language = "GU");
             var menu = phone.Do("menu");
@@ -110,7 +110,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J08_MemberHome()
+        public void MemberHome()
         {
             using var phone = Phone.LoggedIn();
             phone.Do("back");
@@ -122,7 +122,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J09_BlockWeights()
+        public void BlockWeights()
         {
             using var phone = Phone.LoggedIn();
             var screen = phone.Do("tap MainMemView 1 WeightCheck");
@@ -133,7 +133,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J10_WeightSlips()
+        public void WeightSlips()
         {
             using var phone = Phone.LoggedIn();
             phone.Do("tap MainMemView 1 WeightCheck");
@@ -148,7 +148,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J11_NewPlantings()
+        public void NewPlantings()
         {
             using var phone = Phone.LoggedIn();
             var screen = phone.Do("tap MainMemView 1 NewRopan");
@@ -157,7 +157,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J12_Deposit()
+        public void Deposit()
         {
             using var phone = Phone.LoggedIn();
             phone.Menu(2);
@@ -175,7 +175,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J13_AddAnotherMember()
+        public void AddAnotherMember()
         {
             using var phone = Phone.LoggedIn();
             phone.Menu(4);
@@ -190,7 +190,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J14_Language()
+        public void Language()
         {
             using var phone = Phone.LoggedIn();
             phone.Menu(5);
@@ -200,7 +200,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J15_About()
+        public void About()
         {
             using var phone = Phone.LoggedIn();
             phone.Menu(6);
@@ -209,7 +209,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J16_Exit()
+        public void Exit()
         {
             using var phone = Phone.LoggedIn();
             phone.Menu(7);
@@ -221,7 +221,7 @@ namespace ZenleRio.Tests
         }
 
         [Fact]
-        public void J17_NoticeBoard()
+        public void NoticeBoard()
         {
             using var phone = Phone.LoggedIn();
             phone.Menu(3);
